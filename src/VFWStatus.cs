@@ -1,0 +1,14 @@
+using System.Management.Automation;
+using LorreTro.CommonHelpers;
+using System.ServiceProcess;
+using LorreTro.Diagnostic;
+
+namespace LorreTro.VirtualFirewall.PowerShell {
+    /// <summary>
+    /// Two values only: Stopped is the default when nothing has been set.
+    /// </summary>
+    public enum VFWStatus {
+        Stopped,
+        Running
+    }
+}
