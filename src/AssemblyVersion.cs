@@ -6,6 +6,10 @@ using System.Reflection;
 
 [assembly: AssemblyVersion("3.0.27.21")]
 [assembly: AssemblyFileVersion(AssemblyVersion.ProductVersion)]
+[assembly: AssemblyProduct("Virtual Firewall")]
+[assembly: AssemblyDescription("Host based firewall for Virtualized Environment")]
+[assembly: AssemblyTitle("Virtual Firewall")]
+[assembly: AssemblyCopyright("Copyright (c) 2011 galtavex Software")]
 
 class AssemblyVersion
 {

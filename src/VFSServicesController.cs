@@ -16,22 +16,6 @@ using pslib = LorreTro.VirtualFirewall.Diagnostic;
 namespace LorreTro.VirtualFirewall.PowerShell
 {
     /// <summary>
-    /// vFWStatus enum
-    /// </summary>
-    public enum VFWStatus
-    {
-        /// <summary>
-        /// Stopped
-        /// </summary>
-        Stopped = 0,
-        
-        /// <summary>
-        /// Running
-        /// </summary>
-        Running = 1
-    }
-
-    /// <summary>
     /// VFSServiceController class
     /// </summary>
     static class VFSServiceController

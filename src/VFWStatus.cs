@@ -1,7 +1,6 @@
 using System.Management.Automation;
 using LorreTro.CommonHelpers;
 using System.ServiceProcess;
-using LorreTro.Diagnostic;
 
 namespace LorreTro.VirtualFirewall.PowerShell {
     /// <summary>

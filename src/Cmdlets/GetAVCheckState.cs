@@ -1,6 +1,6 @@
 /*
  * Reports whether antivirus file checking is enabled, for one virtual machine or, by default, for
- * all of them. It asks RulesManagementAPI.GetCheckState for the VMStates.CheckAntivirusFiles state
+ * all of them. It asks RulesManagementAPI.GetCheckState for the VMStates.AVCheck state
  * and writes one object per returned machine.
  */
 using System;
@@ -51,7 +51,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
             {
                 WriteVerbose("Get Antivirus check state for all VMs");
             }
-            foreach (KeyValuePair<Guid, bool> pair in fNRulesManagement.RulesManagementAPI.GetCheckState(VMId, VMStates.CheckAntivirusFiles))
+            foreach (KeyValuePair<Guid, bool> pair in fNRulesManagement.RulesManagementAPI.GetCheckState(VMId, VMStates.AVCheck))
             {
                 // Each pair becomes an anonymous object with VMId and Enable properties; for
                 // example, a pair (id, true) appears as VMId=id, Enable=True.

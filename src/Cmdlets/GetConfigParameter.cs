@@ -1,7 +1,6 @@
 using System.Management.Automation;
 using LorreTro.RulesManagement;
 using System.Globalization;
-using LorreTro.Diagnostic;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {

@@ -1,6 +1,6 @@
 /*
  * Enables or disables antivirus file checking for one virtual machine. It passes the machine id,
- * the Enable flag and VMStates.CheckAntivirusFiles to RulesManagementAPI.SetState.
+ * the Enable flag and VMStates.AVCheck to RulesManagementAPI.SetState.
  */
 using System;
 using System.Management.Automation;
@@ -54,7 +54,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
                 ThrowTerminatingError(new ErrorRecord(new ArgumentException("VMId"), "Invalid Argument", ErrorCategory.InvalidArgument, VMId));
             }
 
-            fNRulesManagement.RulesManagementAPI.SetState(VMId, Enable, VMStates.CheckAntivirusFiles);
+            fNRulesManagement.RulesManagementAPI.SetState(VMId, Enable, VMStates.AVCheck);
             // Reached only if SetState returns without throwing; the cmdlet writes nothing to the
             // pipeline.
             WriteVerbose(string.Format("Antivirus check state for VM {0}: {1}", VMId, Enable));

@@ -1,6 +1,6 @@
 /*
  * Turns monitoring on or off for several virtual machines in one call. It passes the whole VMIds
- * array, the Enable flag and the VMStates.Mode state to RulesManagementAPI.SetState.
+ * array, the Enable flag and the VMStates.Monitoring state to RulesManagementAPI.SetState.
  */
 using System;
 using System.Management.Automation;
@@ -47,7 +47,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 
             // No verbose message or output follows: a successful call is silent, and any exception
             // from SetState propagates to PowerShell.
-            fNRulesManagement.RulesManagementAPI.SetState(VMIds, Enable, VMStates.Mode);
+            fNRulesManagement.RulesManagementAPI.SetState(VMIds, Enable, VMStates.Monitoring);
         }
     }
 }
