@@ -27,7 +27,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
         {
             ErrorRecord error = pwsh.Fail(script, Guid.Empty, Guid.NewGuid());
             Assert.Equal(ErrorCategory.InvalidArgument, error.CategoryInfo.Category);
-            Assert.Equal("0", pwsh.Run("@(Get-Rules).Count + @(Get-VMSettings).Count").Single().ToString());
+            Assert.Equal("0", pwsh.Text("@(Get-Rules).Count + @(Get-VMSettings).Count"));
         }
 
         [Fact]
@@ -45,7 +45,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
             Guid ruleId = Guid.NewGuid();
             pwsh.Run("$null = " + AddIPRule, vm, ruleId);
             Assert.IsAssignableFrom<ArgumentException>(pwsh.Fail(AddIPRule, vm, ruleId).Exception);
-            Assert.Equal("1", pwsh.Run("@(Get-Rules).Count").Single().ToString());
+            Assert.Equal("1", pwsh.Text("@(Get-Rules).Count"));
         }
 
         [Fact]
@@ -57,7 +57,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
         [Fact]
         public void RetrieveLogWithoutLogSaysEmpty()
         {
-            Assert.Equal("Log is empty", pwsh.Run("(Push-AVCommand -HVId $args[0] -Command RetrieveLog).RecordBody", Guid.NewGuid()).Single().ToString());
+            Assert.Equal("Log is empty", pwsh.Text("(Push-AVCommand -HVId $args[0] -Command RetrieveLog).RecordBody", Guid.NewGuid()));
         }
 
         [Fact]
@@ -65,8 +65,8 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
         {
             Guid host = Guid.NewGuid();
             pwsh.Run("$null = Push-AVCommand -HVId $args[0] -Command Start", host);
-            Assert.Equal("Anti-Malware Scan is not running", pwsh.Run("Push-AVCommand -VMId $args[0] -Command Query", vm).Single().ToString());
-            Assert.Equal("Anti-Malware Scan is running.", pwsh.Run("Push-AVCommand -HVId $args[0] -Command Query", host).Single().ToString());
+            Assert.Equal("Anti-Malware Scan is not running", pwsh.Text("Push-AVCommand -VMId $args[0] -Command Query", vm));
+            Assert.Equal("Anti-Malware Scan is running.", pwsh.Text("Push-AVCommand -HVId $args[0] -Command Query", host));
         }
 
         [Theory]
@@ -77,7 +77,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
         public void BadPortOrAddressIsAnErrorAndStoresNothing(string parameter)
         {
             pwsh.Fail(AddIPRule + parameter, vm, Guid.NewGuid());
-            Assert.Equal("0", pwsh.Run("@(Get-Rules).Count").Single().ToString());
+            Assert.Equal("0", pwsh.Text("@(Get-Rules).Count"));
         }
 
         [Fact]
@@ -86,21 +86,21 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
             Guid ruleId = Guid.NewGuid();
             pwsh.Run("$null = " + AddIPRule + "-LocalPorts 80 -MACAddresses '00-15-5D-0A-0B-0C' -Priority 5", vm, ruleId);
             Assert.Equal("web Tcp 80 00-15-5D-0A-0B-0C 5 Allow",
-                pwsh.Run("$null = Set-Rule -Id $args[0]; $r = Get-Rules -Id $args[0]; '{0} {1} {2} {3} {4} {5}' -f $r.Name, $r.Protocol, ($r.LocalPorts -join ','), ($r.MACAddresses -join ','), $r.Priority, $r.Action", ruleId).Single().ToString());
+                pwsh.Text("$null = Set-Rule -Id $args[0]; $r = Get-Rules -Id $args[0]; '{0} {1} {2} {3} {4} {5}' -f $r.Name, $r.Protocol, ($r.LocalPorts -join ','), ($r.MACAddresses -join ','), $r.Priority, $r.Action", ruleId));
         }
 
         [Fact]
         public void SetVMSettingsChangesOnlyGivenValues()
         {
             pwsh.Run("Set-VMSettings -VMId $args[0] -LogRetentionDays 7 -LogRecordsCount 100 -LogLevel Packages", vm);
-            Assert.Equal("7 5 Packages", pwsh.Run("Set-VMSettings -VMId $args[0] -LogRecordsCount 5; $s = Get-VMSettings -VMId $args[0]; '{0} {1} {2}' -f $s.VMRetentionDays, $s.NumberOfRecords, $s.ActiveLogLevel", vm).Single().ToString());
+            Assert.Equal("7 5 Packages", pwsh.Text("Set-VMSettings -VMId $args[0] -LogRecordsCount 5; $s = Get-VMSettings -VMId $args[0]; '{0} {1} {2}' -f $s.VMRetentionDays, $s.NumberOfRecords, $s.ActiveLogLevel", vm));
         }
 
         [Fact]
         public void StatesKeepEachFlagApart()
         {
             pwsh.Run("Set-VMMonitoring -VMIds $args[0] -Enable $true; Set-AVCheckState -VMId $args[0] -Enable $true; Set-VMMonitoring -VMIds $args[0] -Enable $false", vm);
-            Assert.Equal("False True", pwsh.Run("$s = Get-States -VMId $args[0]; '{0} {1}' -f $s.MonitoringState, $s.AVCheckState", vm).Single().ToString());
+            Assert.Equal("False True", pwsh.Text("$s = Get-States -VMId $args[0]; '{0} {1}' -f $s.MonitoringState, $s.AVCheckState", vm));
         }
 
         [Fact]

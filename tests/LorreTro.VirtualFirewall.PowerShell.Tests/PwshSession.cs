@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using Xunit;
@@ -42,6 +43,12 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
                 Assert.True(ps.Streams.Error.Count == 0, ps.Streams.Error.Count == 0 ? "" : ps.Streams.Error[0].ToString());
                 return results;
             }
+        }
+
+        // The script's output as text, one line per object joined by '|'.
+        public string Text(string script, params object[] args)
+        {
+            return string.Join("|", Run(script, args).Select(o => o?.ToString()));
         }
 
         public ErrorRecord Fail(string script, params object[] args)
