@@ -242,7 +242,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
         }
 
         [Parameter(Mandatory = false)]
-        public Boolean ApplyNow
+        public SwitchParameter ApplyNow
         {
             get { return _applyNow; }
             set { _applyNow = value; }

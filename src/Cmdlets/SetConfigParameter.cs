@@ -24,12 +24,12 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
     [Cmdlet(VerbsCommon.Set, "ConfigParameter")]
     public class SetConfigParameter : Cmdlet
     {
-        [Parameter(Mandatory = true)]
+        [Parameter(Mandatory = true, Position = 0)]
         [ValidateNotNullOrEmpty]
         public String Name { get; set; }
 
         [ValidateNotNullOrEmpty]
-        [Parameter(Mandatory = true)]
+        [Parameter(Mandatory = true, Position = 1)]
         public String Value { get; set; }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
 
         private PSObject AddIPRule(Guid ruleId, string name)
         {
-            return pwsh.Run("Add-IP-Rule -VMId $args[0] -RuleId $args[1] -Name $args[2] -Type In -Action Allow -Protocol Tcp -LocalPorts '80,8080' -IPAddresses '192.168.5.1-192.168.5.255'", vm, ruleId, name).Single();
+            return pwsh.Run("Add-IP-Rule -VMId $args[0] -RuleId $args[1] -Name $args[2] -Type In -Action Allow -Protocol Tcp -LocalPorts '80,8080' -IPAddresses '192.168.5.1-192.168.5.255' -ApplyNow", vm, ruleId, name).Single();
         }
 
         [Fact]
@@ -184,7 +184,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
         [Fact]
         public void SetConfigParameter_GetConfigParameterGivesValue()
         {
-            Assert.Equal("/var/log/vfw", pwsh.Text("Set-ConfigParameter -Name LogPath -Value /var/log/vfw; Get-ConfigParameter -Name LogPath"));
+            Assert.Equal("VFW59: Notification", pwsh.Text("Set-ConfigParameter \"AgentNotificationSlot\" \"VFW59: Notification\"; Get-ConfigParameter -Name AgentNotificationSlot"));
         }
 
         [Fact]
