@@ -2,8 +2,8 @@
  * Adds one ARP rule to a virtual machine from PowerShell and writes the created Rule to the
  * pipeline. The parameter properties hold the raw values. ProcessRecord rejects an empty VMId,
  * converts Type to a TrafficDirection and parses the IP and MAC address strings. It then passes
- * everything to RulesManagementAPI.AddRule, with protocol None and no ports. Priority and ApplyNow
- * keep their field defaults (-1 and true) when the caller omits them.
+ * everything to RulesManagementAPI.AddRule, with protocol None and no ports. Type, Priority and
+ * ApplyNow keep their field defaults ("In", -1 and true) when the caller omits them.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -28,7 +28,10 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
     {
         private string _ruleName;
         private string _ruleDescription;
-        private string _ruleType;
+        /// <summary>
+        /// Direction used when -Type is not given.
+        /// </summary>
+        private string _ruleType = "In";
         private RuleAction _ruleAction;
         private string _ipAddresses;
         private string _macAddresses;

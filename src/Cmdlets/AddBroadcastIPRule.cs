@@ -29,7 +29,10 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 	{
 		private string _ruleName;
 		private string _ruleDescription;
-		private string _ruleType;
+		/// <summary>
+		/// Direction used when -Type is not given.
+		/// </summary>
+		private string _ruleType = "In";
 		private RuleAction _ruleAction;
 		private string _protocol;
 		private string _localPorts;

@@ -72,7 +72,10 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
         private Collection<Guid> _remoteVMs = new Collection<Guid>();
         private String _ruleName;
         private String _ruleDescription;
-        private String _ruleType;
+        /// <summary>
+        /// Direction used when -Type is not given.
+        /// </summary>
+        private String _ruleType = "In";
         private RuleAction _ruleAction;
         private String _protocol;
         private String _localPorts;
@@ -265,8 +268,8 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
             if (VMId == Guid.Empty)
                 ThrowTerminatingError(new ErrorRecord(new ArgumentException("VMId"), "Invalid Argument", ErrorCategory.InvalidArgument, VMId));
 
-            // Enum.Parse is case-sensitive here and throws if Type or Protocol is null or not a
-            // member name; Type is optional, so omitting it fails at this call.
+            // Enum.Parse is case-sensitive here and throws if Type or Protocol is not a member
+            // name; an omitted Type keeps its default "In".
             Rule rule = RulesManagementAPI.AddRule(
                 RuleTypeName.PacketRule,
                 VMId,

@@ -102,9 +102,9 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 				{
 					state = RulesManagementAPI.PerformHostAVAction(HVId, Command, Settings);
 				}
-				// A null state maps to -1, which matches no case, so info keeps the "not running"
-				// text.
-				RulesManagementAPI.VFAVState parsedstate = state != null ? (RulesManagementAPI.VFAVState)Enum.Parse(typeof(RulesManagementAPI.VFAVState), state) : (RulesManagementAPI.VFAVState)(-1);
+				// A null or empty state maps to -1, which matches no case, so info keeps the
+				// "not running" text.
+				RulesManagementAPI.VFAVState parsedstate = !string.IsNullOrEmpty(state) ? (RulesManagementAPI.VFAVState)Enum.Parse(typeof(RulesManagementAPI.VFAVState), state) : (RulesManagementAPI.VFAVState)(-1);
 				string info = "Anti-Malware Scan is not running";
 				switch (parsedstate)
 				{
@@ -116,8 +116,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 						info = "Anti-Malware Scan is paused.";
 						break;
 				}
-				// An empty state is treated as a timeout. It is tested after parsing, so
-				// Enum.Parse on an empty string would throw before this point.
+				// An empty state is treated as a timeout.
 				if (string.IsNullOrEmpty(state))
 				{
 					WriteVerbose(string.Format(CultureInfo.InvariantCulture, Constant.TimeoutExpiredMessage));

@@ -50,8 +50,9 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
         protected override void ProcessRecord()
         {
             base.ProcessRecord();
-            // Schedule.Name is read without a null check, so at least one of the two parameters
-            // must be supplied.
+            // At least one of the two parameters must be supplied.
+            if (Schedule == null)
+                ThrowTerminatingError(new ErrorRecord(new ArgumentException("Schedule"), "Invalid Argument", ErrorCategory.InvalidArgument, null));
             WriteVerbose(String.Format("Set schedule with name: {0}", Schedule.Name));
             RulesManagementAPI.SetSchedule(Schedule);
             WriteVerbose(String.Format("Set schedule with name: {0} completed", Schedule.Name));

@@ -47,18 +47,21 @@ namespace LorreTro.VirtualFirewall.PowerShell.Tests
             PSObject rule = AddIPRule(Guid.NewGuid(), "web");
             Assert.Equal("PacketRule In Allow Tcp 80,8080 192.168.5.1-192.168.5.255",
                 pwsh.Text("$r = $args[0]; '{0} {1} {2} {3} {4} {5}' -f $r.Type, $r.Direction, $r.Action, $r.Protocol, ($r.LocalPorts -join ','), ($r.IPAddresses -join ',')", rule));
+            Assert.Equal("In", pwsh.Text("(Add-IP-Rule -VMId $args[0] -RuleId $args[1] -Name noType -Action Allow -Protocol Tcp).Direction", vm, Guid.NewGuid()));
         }
 
         [Fact]
         public void AddArpRule_WritesArpRuleWithMACAddress()
         {
             Assert.Equal("Arp None 00-15-5D-0A-0B-0C", pwsh.Text("$r = Add-ARP-Rule -VMId $args[0] -RuleId $args[1] -Name arp -Type Out -Action Block -MACAddresses '00-15-5D-0A-0B-0C'; '{0} {1} {2}' -f $r.Type, $r.Protocol, $r.MACAddresses[0].Address", vm, Guid.NewGuid()));
+            Assert.Equal("In", pwsh.Text("(Add-ARP-Rule -VMId $args[0] -RuleId $args[1] -Name noType -Action Block).Direction", vm, Guid.NewGuid()));
         }
 
         [Fact]
         public void AddBroadcastIPRule_WritesBroadcastRule()
         {
             Assert.Equal("BroadcastIP 10.0.0.255", pwsh.Text("$r = Add-BroadcastIP-Rule -VMId $args[0] -RuleId $args[1] -Name bc -Type In -Action Block -Protocol Udp -IPAddresses '10.0.0.255'; '{0} {1}' -f $r.Type, ($r.IPAddresses -join ',')", vm, Guid.NewGuid()));
+            Assert.Equal("In", pwsh.Text("(Add-BroadcastIP-Rule -VMId $args[0] -RuleId $args[1] -Name noType -Action Block -Protocol Udp).Direction", vm, Guid.NewGuid()));
         }
 
         [Fact]
