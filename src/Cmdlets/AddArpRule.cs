@@ -14,9 +14,6 @@ using fNRulesManagement = LorreTro.RulesManagement;
 using ps = LorreTro.VirtualFirewall.PowerShell;
 using PSRes = LorreTro.VirtualFirewall.PowerShell.AssemblyResources.Resource;
 
-
-//- requires using LorreTro.CommonHelpers
-
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
     /// <summary>

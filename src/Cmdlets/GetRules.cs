@@ -12,9 +12,6 @@ using System.ServiceProcess;
 using fNRulesManagement = LorreTro.RulesManagement;
 using ps = LorreTro.VirtualFirewall.PowerShell;
 
-
-//- requires using LorreTro.CommonHelpers
-
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
 	/// <summary>

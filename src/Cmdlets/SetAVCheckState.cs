@@ -9,9 +9,6 @@ using ps = LorreTro.VirtualFirewall.PowerShell;
 using PSRes = LorreTro.VirtualFirewall.PowerShell.AssemblyResources.Resource;
 using LorreTro.CommonHelpers.CommonData;
 
-
-//- requires using LorreTro.CommonHelpers
-
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
     /// <summary>
