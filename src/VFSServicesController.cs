@@ -9,9 +9,8 @@
 using System;
 using System.Management.Automation;
 using System.ServiceProcess;
-using hHelpers = LorreTro.CommonHelpers;
-using ps = LorreTro.VirtualFirewall.PowerShell;
-using pslib = LorreTro.VirtualFirewall.Diagnostic;
+using LorreTro.CommonHelpers;
+using LorreTro.VirtualFirewall.Diagnostic.ExceptionHandling;
 
 namespace LorreTro.VirtualFirewall.PowerShell
 {
@@ -46,10 +45,10 @@ namespace LorreTro.VirtualFirewall.PowerShell
             }
             catch (Exception ex)
             {
-                pslib.ExceptionHandling.ExceptionPolicy.HandleException(ex);
+                ExceptionPolicy.HandleException(ex);
 
                 // raise pretty error message
-                pslib.ExceptionHandling.ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to obtain {0} Status.", hHelpers.AssemblyProperties.AssemblyProduct)));
+                ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to obtain {0} Status.", AssemblyProperties.AssemblyProduct)));
             }
             finally
             {
@@ -82,14 +81,14 @@ namespace LorreTro.VirtualFirewall.PowerShell
                 // Waits up to about 20 seconds for Running; on timeout an error is raised instead
                 // of returning true.
                 if (WaitForStatusChange(service, ServiceControllerStatus.Running)) return true;
-                pslib.ExceptionHandling.ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to start {0}.", hHelpers.AssemblyProperties.AssemblyProduct)));
+                ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to start {0}.", AssemblyProperties.AssemblyProduct)));
             }
             catch (Exception ex)
             {
-                pslib.ExceptionHandling.ExceptionPolicy.HandleException(ex);
+                ExceptionPolicy.HandleException(ex);
 
                 // raise pretty error message
-                pslib.ExceptionHandling.ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to start {0}.", hHelpers.AssemblyProperties.AssemblyProduct)));
+                ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to start {0}.", AssemblyProperties.AssemblyProduct)));
             }
             finally
             {
@@ -118,14 +117,14 @@ namespace LorreTro.VirtualFirewall.PowerShell
                 service.Stop();
 
                 if (WaitForStatusChange(service, ServiceControllerStatus.Stopped)) return true;
-                pslib.ExceptionHandling.ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to stop {0}.", hHelpers.AssemblyProperties.AssemblyProduct)));
+                ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to stop {0}.", AssemblyProperties.AssemblyProduct)));
             }
             catch (Exception ex)
             {
-                pslib.ExceptionHandling.ExceptionPolicy.HandleException(ex);
+                ExceptionPolicy.HandleException(ex);
 
                 // raise pretty error message
-                pslib.ExceptionHandling.ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to stop {0}.", hHelpers.AssemblyProperties.AssemblyProduct)));
+                ExceptionPolicy.RaiseException(new InvalidOperationException(string.Format("Failed to stop {0}.", AssemblyProperties.AssemblyProduct)));
             }
             finally
             {

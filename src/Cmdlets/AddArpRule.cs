@@ -10,9 +10,7 @@ using System.Collections.ObjectModel;
 using System.Management.Automation;
 using LorreTro.CommonHelpers.CommonData;
 using LorreTro.CommonHelpers.CommonNames;
-using fNRulesManagement = LorreTro.RulesManagement;
-using ps = LorreTro.VirtualFirewall.PowerShell;
-using PSRes = LorreTro.VirtualFirewall.PowerShell.AssemblyResources.Resource;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -165,7 +163,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
             // ARP rules carry no protocol or ports, so ProtocolName.None and two null port lists
             // are passed. The address strings are parsed while the arguments are evaluated, so
             // malformed text fails in those parsers before AddRule runs.
-            Rule rule = fNRulesManagement.RulesManagementAPI.AddRule
+            Rule rule = RulesManagementAPI.AddRule
                 (
                 RuleTypeName.Arp,
                 VMId,

@@ -10,10 +10,7 @@ using System.Management.Automation;
 using System.ServiceProcess;
 using LorreTro.CommonHelpers.CommonData;
 using LorreTro.CommonHelpers.CommonNames;
-using CmdLet = System.Management.Automation.Cmdlet;
-using fNRulesManagement = LorreTro.RulesManagement;
-using ps = LorreTro.VirtualFirewall.PowerShell;
-using PSRes = LorreTro.VirtualFirewall.PowerShell.AssemblyResources.Resource;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -22,7 +19,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 	/// </summary>
 	[System.CLSCompliant(false)]
 	[CmdletAttribute(VerbsCommon.Add, "BroadcastIP-Rule")]
-	public class AddBroadcastIPRule : CmdLet
+	public class AddBroadcastIPRule : Cmdlet
 	{
 		private string _ruleName;
 		private string _ruleDescription;
@@ -211,7 +208,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 
 			// Port and address lists are parsed while the arguments are evaluated, so a parse
 			// failure throws before AddRule runs and this call creates no rule.
-			Rule rule = fNRulesManagement.RulesManagementAPI.AddRule
+			Rule rule = RulesManagementAPI.AddRule
 				(
 				RuleTypeName.BroadcastIP,
 				VMId,

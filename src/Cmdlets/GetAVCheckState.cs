@@ -7,9 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Management.Automation;
 using LorreTro.CommonHelpers;
-using fNRulesManagement = LorreTro.RulesManagement;
-using ps = LorreTro.VirtualFirewall.PowerShell;
-using PSRes = LorreTro.VirtualFirewall.PowerShell.AssemblyResources.Resource;
+using LorreTro.RulesManagement;
 using LorreTro.CommonHelpers.CommonData;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
@@ -49,7 +47,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
             {
                 WriteVerbose("Get Antivirus check state for all VMs");
             }
-            foreach (KeyValuePair<Guid, bool> pair in fNRulesManagement.RulesManagementAPI.GetCheckState(VMId, VMStates.AVCheck))
+            foreach (KeyValuePair<Guid, bool> pair in RulesManagementAPI.GetCheckState(VMId, VMStates.AVCheck))
             {
                 // Each pair becomes an anonymous object with VMId and Enable properties; for
                 // example, a pair (id, true) appears as VMId=id, Enable=True.

@@ -9,8 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Management.Automation;
 using System.ServiceProcess;
-using fNRulesManagement = LorreTro.RulesManagement;
-using ps = LorreTro.VirtualFirewall.PowerShell;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -85,11 +84,11 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 			{
 				foreach (var ruleId in Id)
 				{
-					rules.AddRange(fNRulesManagement.RulesManagementAPI.GetRules(VMId, ruleId));
+					rules.AddRange(RulesManagementAPI.GetRules(VMId, ruleId));
 				}
 			}
 			else
-				rules.AddRange(fNRulesManagement.RulesManagementAPI.GetRules(VMId, Guid.Empty));
+				rules.AddRange(RulesManagementAPI.GetRules(VMId, Guid.Empty));
 
 			WriteVerbose(string.Format("Rules retiereved"));
 			foreach (object rule in rules)

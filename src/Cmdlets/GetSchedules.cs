@@ -5,7 +5,7 @@
 using System;
 using System.Management.Automation;
 using LorreTro.CommonHelpers;
-using fNRulesManagement = LorreTro.RulesManagement;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -42,7 +42,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
                 WriteVerbose(string.Format("Get schedule with Id: {0}", Id));
 
             // Schedules are written one by one as the returned sequence is enumerated.
-            foreach (Schedule schedule in fNRulesManagement.RulesManagementAPI.GetSchedules(Id))
+            foreach (Schedule schedule in RulesManagementAPI.GetSchedules(Id))
             {
                 WriteObject(schedule);
             }

@@ -6,7 +6,7 @@ using System;
 using System.Management.Automation;
 using LorreTro.CommonHelpers;
 using LorreTro.VirtualFirewall.PowerShell.AssemblyResources;
-using fNRulesManagement = LorreTro.RulesManagement;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -39,7 +39,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
             else
                 WriteVerbose(string.Format("Get schedule with Id: {0}", Id));
 
-            foreach (Schedule schedule in fNRulesManagement.RulesManagementAPI.GetSchedules(Id))
+            foreach (Schedule schedule in RulesManagementAPI.GetSchedules(Id))
             {
                 WriteObject(schedule.Pack());
             }

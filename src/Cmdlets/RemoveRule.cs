@@ -5,7 +5,7 @@
 using System;
 using System.Management.Automation;
 using LorreTro.VirtualFirewall.PowerShell.AssemblyResources;
-using fNRulesManagement = LorreTro.RulesManagement;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -47,7 +47,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
             {
                 // ApplyNow is an auto-property, so it is false unless -ApplyNow is given, unlike
                 // the add-rule cmdlets where it defaults to true.
-                fNRulesManagement.RulesManagementAPI.RemoveRule(Id, ApplyNow);
+                RulesManagementAPI.RemoveRule(Id, ApplyNow);
                 WriteVerbose(String.Format("Rule with Id: {0} removed", Id));
             }
             catch (ArgumentException ex)

@@ -6,7 +6,7 @@
 using System;
 using System.Management.Automation;
 using LorreTro.VirtualFirewall.PowerShell.AssemblyResources;
-using fNRulesManagement = LorreTro.RulesManagement;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -37,7 +37,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 
             // The same call serves both branches above; only the verbose text depends on Id, and
             // the cmdlet writes nothing to the pipeline.
-            fNRulesManagement.RulesManagementAPI.RemoveSchedules(Id);
+            RulesManagementAPI.RemoveSchedules(Id);
 
             WriteVerbose("Remove schedules completed");
         }

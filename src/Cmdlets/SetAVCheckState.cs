@@ -4,9 +4,7 @@
  */
 using System;
 using System.Management.Automation;
-using fNRulesManagement = LorreTro.RulesManagement;
-using ps = LorreTro.VirtualFirewall.PowerShell;
-using PSRes = LorreTro.VirtualFirewall.PowerShell.AssemblyResources.Resource;
+using LorreTro.RulesManagement;
 using LorreTro.CommonHelpers.CommonData;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
@@ -51,7 +49,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
                 ThrowTerminatingError(new ErrorRecord(new ArgumentException("VMId"), "Invalid Argument", ErrorCategory.InvalidArgument, VMId));
             }
 
-            fNRulesManagement.RulesManagementAPI.SetState(VMId, Enable, VMStates.AVCheck);
+            RulesManagementAPI.SetState(VMId, Enable, VMStates.AVCheck);
             // Reached only if SetState returns without throwing; the cmdlet writes nothing to the
             // pipeline.
             WriteVerbose(string.Format("Antivirus check state for VM {0}: {1}", VMId, Enable));

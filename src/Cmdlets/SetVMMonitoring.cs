@@ -6,7 +6,7 @@ using System;
 using System.Management.Automation;
 using LorreTro.VirtualFirewall.PowerShell.AssemblyResources;
 using LorreTro.CommonHelpers.CommonData;
-using fNRulesManagement = LorreTro.RulesManagement;
+using LorreTro.RulesManagement;
 
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
@@ -47,7 +47,7 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 
             // No verbose message or output follows: a successful call is silent, and any exception
             // from SetState propagates to PowerShell.
-            fNRulesManagement.RulesManagementAPI.SetState(VMIds, Enable, VMStates.Monitoring);
+            RulesManagementAPI.SetState(VMIds, Enable, VMStates.Monitoring);
         }
     }
 }
