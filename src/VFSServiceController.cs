@@ -1,5 +1,5 @@
 /*
- * Defines the two-value service status and a static helper that queries, starts and stops the
+ * Defines a static helper that queries, starts and stops the
  * local firewall manager Windows service by its fixed name. Each method opens its own
  * ServiceController and disposes it in finally. Failures go first to
  * ExceptionPolicy.HandleException, which then raises an InvalidOperationException with a
