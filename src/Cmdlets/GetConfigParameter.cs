@@ -33,14 +33,14 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 
             // Invariant culture keeps the verbose text the same on every locale.
             base.WriteVerbose(string.Format(CultureInfo.InvariantCulture, @"Get config value of parameter: ""{0}""", Name));
-            string _val = RulesManagementAPI.GetServiceParameter(Name);
+            string value = RulesManagementAPI.GetServiceParameter(Name);
             // A null value is logged as an empty string so the message stays readable, but the
             // null itself still goes to the pipeline.
             base.WriteVerbose(string.Format(CultureInfo.InvariantCulture, @"Config value of parameter: ""{0}"" is ""{1}""",
-                Name, _val ?? string.Empty));
+                Name, value ?? string.Empty));
 
             // Written once per record, so each piped Name yields one value.
-            base.WriteObject(_val);
+            base.WriteObject(value);
         }
 
         #endregion 

@@ -20,14 +20,14 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
         /// Id defaults to Constant.AllMachinesId, which selects the "all schedules" verbose
         /// message; the API receives the value unchanged.
         /// </summary>
-        private Guid _vmId = Constant.AllMachinesId;
+        private Guid _id = Constant.AllMachinesId;
 
         /// <summary>
         /// Id (Parameter Attribute)
         /// </summary>
         [Parameter(Mandatory = false)]
         [ValidateNotNullOrEmpty()]
-        public Guid Id { get { return _vmId; } set { _vmId = value; } }
+        public Guid Id { get { return _id; } set { _id = value; } }
 
 		/// <summary>
 		/// ProcessRecord override
