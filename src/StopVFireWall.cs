@@ -3,7 +3,7 @@ using LorreTro.CommonHelpers;
 
 namespace LorreTro.VirtualFirewall.PowerShell
 {
-	[Cmdlet("Stop", "VFireWall")]
+	[Cmdlet(VerbsLifecycle.Stop, "VFireWall")]
 	public sealed class StopVFireWall : Cmdlet
 	{
 		protected override void ProcessRecord()

@@ -133,17 +133,13 @@ namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 			if (Id == Guid.Empty)
 				ThrowTerminatingError(new ErrorRecord(new ArgumentException("Id"), "Invalid Argument", ErrorCategory.InvalidArgument, Id));
 
-			Guid ruleId = Id;
-			string ruleName = Name;
-			string ruleDescription = Description;
 			// Enum.Parse is case-sensitive here and throws ArgumentException on an unknown name,
 			// which ends the cmdlet before ChangeRule runs.
 			TrafficDirection? ruleDirection = (_ruleType == null) ? null : (TrafficDirection?)Enum.Parse(typeof(TrafficDirection), _ruleType);
-			RuleAction? action = _ruleAction;
 			ProtocolName? protocol = (_protocol == null) ? null : (ProtocolName?)Enum.Parse(typeof(ProtocolName), Protocol);
 			// ApplyNow defaults to false for this cmdlet, unlike AddBroadcastIPRule where it
 			// defaults to true.
-			Rule rule = RulesManagementAPI.ChangeRule(ruleId, ruleName, ruleDescription, ruleDirection, action, protocol,
+			Rule rule = RulesManagementAPI.ChangeRule(Id, Name, Description, ruleDirection, _ruleAction, protocol,
 				LocalPorts != null ? Port.ParsePorts(LocalPorts) : null, RemotePorts != null ? Port.ParsePorts(RemotePorts) : null, IPAddresses != null ? IPAddressEndpoint.ParseAddresses(IPAddresses) : null, RemoteVMs, MACAddresses != null ? MACAddressEndpoint.ParseMACAddresses(MACAddresses) : null, Priority, ApplyNow);
 
 			WriteVerbose(string.Format("Rule {0} changed", Id));
