@@ -10,7 +10,7 @@ using LorreTro.RulesManagement;
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
     /// <summary>
-    /// Get-Schedule cmdlet Gets the vFirewall schedule
+    /// Get-Schedules cmdlet Gets the vFirewall schedule
     /// </summary>
     [System.CLSCompliant(false)]
     [CmdletAttribute(VerbsCommon.Get, "Schedules")]

@@ -11,7 +11,7 @@ using LorreTro.RulesManagement;
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
     /// <summary>
-    /// Remove-Schedule cmdlet removes Schedule(s)
+    /// Remove-Schedules cmdlet removes Schedule(s)
     /// </summary>
     [Cmdlet(VerbsCommon.Remove, "Schedules")]
     public class RemoveSchedules : Cmdlet

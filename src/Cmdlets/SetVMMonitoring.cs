@@ -11,7 +11,7 @@ using LorreTro.RulesManagement;
 namespace LorreTro.VirtualFirewall.PowerShell.Cmdlets
 {
     /// <summary>
-    /// Set-VM-Monitoring cmdlet enables monitoring for VM/s
+    /// Set-VMMonitoring cmdlet enables monitoring for VM/s
     /// </summary>
     [System.CLSCompliant(false)]
     [Cmdlet(VerbsCommon.Set, "VMMonitoring")]
