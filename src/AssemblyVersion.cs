@@ -1,10 +1,10 @@
 /*
- * Stamps the assembly and file versions; the ProductVersion constant feeds the file version
- * attribute.
+ * Stamps the assembly and file versions; the ProductVersion constant feeds both version
+ * attributes.
  */
 using System.Reflection;
 
-[assembly: AssemblyVersion("3.0.27.21")]
+[assembly: AssemblyVersion(AssemblyVersion.ProductVersion)]
 [assembly: AssemblyFileVersion(AssemblyVersion.ProductVersion)]
 [assembly: AssemblyProduct("Virtual Firewall")]
 [assembly: AssemblyDescription("Host based firewall for Virtualized Environment")]
